@@ -18,14 +18,8 @@ public static class ArrayExtentions
 
     for(int i=0; i<data.Length; i++)
     {
-      // No comma is written after the last element once there are at least two. For {1,2,3} the
-      // result is "1,2,3".
-      str += string.Empty + data[i] + delimiter;
-
-      if (i == data.Length-2)
-      {
-        delimiter = string.Empty;
-      }
+      // No comma is written after the last element. For {1,2,3} the result is "1,2,3".
+      str += string.Empty + data[i] + (i < data.Length-1 ? delimiter : string.Empty);
     }
     return str;
   }

@@ -22,7 +22,7 @@ public class AudioManagerStandaloneSource : MonoBehaviour {
         }
     }
 
-    void Destroy () {
+    void OnDestroy () {
         if (sourceKey != null) {
             AudioManager.Instance.DeregisterStandaloneAudioSource (sourceKey);
         }

@@ -164,6 +164,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	}
 		
 	public void SetSelectedGO(GameObject go){
+		StartCoroutine(SetSelectedGODelay(go));
 	}
 
 	/// <summary>
@@ -1140,7 +1141,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 					tutorial.SetButtonGroupInteractivity(0, true);
 					Destroy(tutorial.gameObject);
 					ISMatchConfiguration.SharedInstance.IsTutorial = false;
-					DataManager.Instance.SetTutorialEnabled(false);
+					DataManager.Instance.SetTutorialEnabled(false, false);
 				}
 				StartCoroutine(startTurnSequence(gameplayLogic.TeamTurn, gameplayLogic.TurnCounter, gameplayLogic.Clue));
 				break;
@@ -1175,7 +1176,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 				tutorial = null;
 				SocialManager.Instance.UpdateAchievementProgressAbsolute(AchievementsKeyEnum.ACHI_TUTORIAL, 100f);
 				ISMatchConfiguration.SharedInstance.IsTutorial = false;
-				DataManager.Instance.SetTutorialEnabled(true);
+				DataManager.Instance.SetTutorialEnabled(true, false);
 				UserInteractionsEnabled = true;
 				break;
 		}

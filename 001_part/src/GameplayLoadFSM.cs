@@ -30,7 +30,7 @@ public class GameplayLoadFSM : SceneRoot {
 		loadingReady = 0;
 
 		// single player - 2, two players - 3
-		int nextScene = ISMatchConfiguration.SharedInstance.Type == MatchType.SinglePlayer ? 2 : 3;
+		int nextScene = ISMatchConfiguration.SharedInstance.Type == ISMatchConfiguration.MatchType.singleplayer ? 2 : 3;
 
         System.Random rand = new System.Random();
         // Picks one of 30 headline items, 0 to 29, so the LOADING_NEWSPAPER_TITLE_ITEM keys must

@@ -125,5 +125,9 @@ public class GameplaySingleAdditionalGraphic : MonoBehaviour {
 	}
 
 	public void ShowScoreUpToTurn(int turn) {
+		for (int i = 0; i < roundScoreLabels.Length; i++) {
+			roundScoreLabels[i].gameObject.SetActive(i <= turn);
+			roundReleasedWitnessLabels[i].gameObject.SetActive(i <= turn);
+		}
 	}
 }

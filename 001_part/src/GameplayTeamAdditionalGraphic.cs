@@ -152,7 +152,16 @@ public class GameplayTeamAdditionalGraphic : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Two pages make one round: page 2r is team 1's turn of round r, page 2r + 1 team 2's.
+	/// </summary>
 	public void ShowScoreUpToTurn(int turn) {
+		for (int i = 0; i < scoreLabelsTeam1.Length; i++) {
+			scoreLabelsTeam1[i].gameObject.SetActive(2 * i <= turn);
+		}
+		for (int i = 0; i < scoreLabelsTeam2.Length; i++) {
+			scoreLabelsTeam2[i].gameObject.SetActive(2 * i + 1 <= turn);
+		}
 	}
 
 	public void SetSuccessfulSharing() {

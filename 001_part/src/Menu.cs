@@ -103,7 +103,7 @@ public class Menu : SceneRoot {
         ISMatchConfiguration.SharedInstance.IsTutorial = DataManager.Instance.GetTutorialEnabled(isSinglePlayer);
         updateTutorialButtonIcon();
 
-        ISMatchConfiguration.SharedInstance.Type = isSinglePlayer ? ISMatchConfiguration.MatchType.SINGLE : ISMatchConfiguration.MatchType.MULTI;
+        ISMatchConfiguration.SharedInstance.Type = isSinglePlayer ? ISMatchConfiguration.MatchType.singleplayer : ISMatchConfiguration.MatchType.multiplayer;
     }
 
 	public void StartPlay(int aiindex)
@@ -357,6 +357,7 @@ public class Menu : SceneRoot {
 
 	public void SetDefaultButton(GameObject choosedButton)
 	{
+		StartCoroutine(SetDefaultButtonDelay(choosedButton));
 	}
 
 	IEnumerator SetDefaultButtonDelay(GameObject choosedButton)

@@ -12,6 +12,7 @@ public sealed class ReadOnlyDictionary<TKey, TValue> : ReadOnlyCollection<KeyVal
 
   public ReadOnlyDictionary(IList<KeyValuePair<TKey, TValue>> list) : base(list)
   {
+    keys = list.Select(t => t.Key).ToList();
   }
 
   public List<TKey> Keys

@@ -31,6 +31,7 @@ public class SelectHandler : MonoBehaviour, ISelectHandler, IDeselectHandler, IE
 
 	public void OnSelect(BaseEventData eventData)
 	{
+		this.highlight.SetActive(true);
 	}
 
 	public void OnDeselect(BaseEventData eventData)

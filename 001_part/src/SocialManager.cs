@@ -217,6 +217,7 @@ public class SocialManager : MonoBehaviour {
 
 	public void ResetAchievements()
 	{
+		DataManager.Instance.ResetAchievements();
 	}
 
 	public void CompleteAllAchievements()

@@ -72,7 +72,7 @@ namespace GraphDraw
 
 		public string PrintToStringToLevel(int depth, string graphName = null, bool isRoot = true) 
 		{
-			if(children == null || children.Length == 0)
+			if(depth < 0 || children == null || children.Length == 0)
 			{
 				return this.name + ";";
 			}
