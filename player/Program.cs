@@ -13,7 +13,7 @@ public static class Program
         "  --width/--height/--dpi  the phone's screen (default 1080 x 1920 at 480 dpi)\n" +
         "  --tv                    run as an Android TV\n" +
         "  --data DIR              folder of the saved settings and progress\n" +
-        "                          (default ~/.local/share/UnusualSuspects, else ./playerdata)\n" +
+        "                          (default ./playerdata)\n" +
         "commands (one a line on standard input): show, click NAME, wait SECONDS, key NAME, link URL, quit";
 
     public static int Main(string[] args)
@@ -48,19 +48,12 @@ public static class Program
 
         Host.SetScreen(width, height, dpi);
         Host.TVMode = tv;
-        Host.DataPath = data ?? DefaultDataPath();
+        Host.DataPath = data ?? Path.Combine(Environment.CurrentDirectory, "playerdata");
         Directory.CreateDirectory(Host.DataPath);
 
         Scenes.RegisterAll();
         SceneManager.LoadScene(0);
         Host.Run(Console.In);
         return 0;
-    }
-
-    static string DefaultDataPath()
-    {
-        string home = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-        return string.IsNullOrEmpty(home) ? Path.Combine(Environment.CurrentDirectory, "playerdata")
-            : Path.Combine(home, "UnusualSuspects");
     }
 }

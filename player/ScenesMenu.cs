@@ -88,16 +88,13 @@ public static partial class Scenes
         menu.titleImages = new[] { title, title2 };
 
         // Options: music and sound switches, achievements reset and complete.
-        Options opt = options.AddComponent<Options>();
-        Image musicIcon = null, soundIcon = null;
-        musicIcon = opt.musicIcon = Pic("music_icon", Btn("music", options.transform, () => opt.SwitchMusicState(musicIcon), false).transform);
-        soundIcon = opt.soundIcon = Pic("sound_icon", Btn("sound", options.transform, () => opt.SwitchAudioState(soundIcon), false).transform);
+        AudioSwitches(options);
         Btn("reset", options.transform, menu.SocialResetAchievements);
         Btn("complete", options.transform, menu.SocialCompleteAllAchievements);
         Btn("options_close", options.transform, () => menu.SetOptionMenuVisibility(false));
 
         // Credits: the roll; its opening animation ends with CreditsOpened.
-        Label("credits_text", credits.transform, "Unusual Suspects - a game by Alvetix Creations");
+        Label("credits_text", credits.transform, "Credits");
         Btn("credits_close", credits.transform, () => { menu.ShowCredits(0); credits.SetActive(false); });
         creditsAnim.AddEvent("credits_in", 1.5f, menu.CreditsOpened);
         GameObject creditsMusic = Make("Credits", t);
@@ -128,6 +125,7 @@ public static partial class Scenes
         GameObject loading = Make("menu_loading", t, false);
         menu.menuLoadGameplayRef = loading;
         menu.loadingAnimator = Anim(loading);
+        Btn("menu_continue", loading.transform, menu.PlayerReady);
 
         menu.allButtons = made.ToArray();
     }

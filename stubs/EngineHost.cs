@@ -114,6 +114,8 @@ namespace UnityEngine
 			Input.pressed = KeyCode.None;
 			Errors.Clear ();
 			quitting = false;
+			SocialPlatforms.Local.Reset ();
+			Facebook.Unity.FB.Reset ();
 		}
 
 		public static void Step () { Engine.Frame (); }
@@ -139,18 +141,13 @@ namespace UnityEngine
 			Button button = Engine.Walk (true).Where (go => go.name == name)
 				.Select (go => go.GetComponent<Button> ()).FirstOrDefault (b => b != null && b.enabled);
 			if (button == null) { Print ("no button " + name + " on the screen"); return false; }
-			if (!IsInteractable (button)) { Print ("button " + name + " is off"); return false; }
-			button.onClick.Invoke ();
-			Step ();
-			return true;
-		}
-
-		internal static bool IsInteractable (Button button) {
-			if (!button.interactable) return false;
-			for (Transform t = button.transform; t != null; t = t.parent) {
-				CanvasGroup group = t.gameObject.GetComponent<CanvasGroup> ();
-				if (group != null && !group.interactable) return false;
+			if (!button.IsInteractable ()) { Print ("button " + name + " is off"); return false; }
+			try {
+				button.onClick.Invoke ();
+			} catch (Exception e) {
+				Engine.Report (e);
 			}
+			Step ();
 			return true;
 		}
 

@@ -71,16 +71,22 @@ namespace UnityEngine
 		}
 
 		// ---- hierarchy ----
+		/// <summary>
+		/// go and, depth-first in child order, the objects under it; activeOnly leaves out inactive
+		/// children and their subtrees (go itself is searched whatever its state, as the scripts
+		/// expect when they look into a hidden panel).
+		/// </summary>
 		internal static IEnumerable<GameObject> Subtree (GameObject go, bool activeOnly) {
-			if (activeOnly && !go.activeInHierarchy) yield break;
 			yield return go;
 			foreach (Transform child in go.transform.children.ToArray ())
-				foreach (GameObject g in Subtree (child.gameObject, activeOnly)) yield return g;
+				if (!activeOnly || child.gameObject.activeSelf)
+					foreach (GameObject g in Subtree (child.gameObject, activeOnly)) yield return g;
 		}
 
 		internal static List<GameObject> Walk (bool activeOnly) {
 			var all = new List<GameObject> ();
-			foreach (GameObject root in roots.ToArray ()) all.AddRange (Subtree (root, activeOnly));
+			foreach (GameObject root in roots.ToArray ())
+				if (!activeOnly || root.activeSelf) all.AddRange (Subtree (root, activeOnly));
 			return all;
 		}
 

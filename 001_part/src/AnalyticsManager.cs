@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// The game's analytics events: each call sends one custom event with the values its caller
@@ -60,7 +59,6 @@ public static class AnalyticsManager {
     }
 
     static void send (string eventName, Dictionary<string, object> eventData) {
-        Debug.Log ("Analytics " + eventName);
         UnityEngine.Analytics.Analytics.CustomEvent (eventName, eventData);
     }
 }

@@ -199,7 +199,7 @@ public class AudioManager : MonoBehaviour {
         }
 
         if (_instance.oneShotSource == null) {
-            _instance.oneShotSource = _instance.gameObject.AddComponent<AudioSource> ();
+            _instance.oneShotSource = _instance.addSource ();
         }
 
         _instance.oneShotSource.mute = false;
@@ -265,6 +265,15 @@ public class AudioManager : MonoBehaviour {
         return true;
     }
 
+    /// <summary>
+    /// Sources start only when asked, never on their own when the object is enabled.
+    /// </summary>
+    AudioSource addSource () {
+        AudioSource source = gameObject.AddComponent<AudioSource> ();
+        source.playOnAwake = false;
+        return source;
+    }
+
     bool isChannelOn (string channel) {
         return channel == musicChannel ? MusicOn : SoundOn;
     }
@@ -304,7 +313,7 @@ public class AudioManager : MonoBehaviour {
         }
 
         if (source == null) {
-            source = gameObject.AddComponent<AudioSource> ();
+            source = addSource ();
             parallelSources.Add (source);
         }
 
@@ -326,7 +335,7 @@ public class AudioManager : MonoBehaviour {
         backgroundVolume = 1f;
 
         if (backgroundSource == null) {
-            backgroundSource = gameObject.AddComponent<AudioSource> ();
+            backgroundSource = addSource ();
             backgroundSource.loop = true;
         }
 
@@ -400,7 +409,7 @@ public class AudioManager : MonoBehaviour {
 
         AudioSource source;
         if (!loopSources.TryGetValue (clipName, out source)) {
-            source = gameObject.AddComponent<AudioSource> ();
+            source = addSource ();
             loopSources[clipName] = source;
         }
 
