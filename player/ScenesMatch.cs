@@ -48,7 +48,7 @@ public static partial class Scenes
             tg.uiTeamColorBottom = Pic("team_bottom", hud, "Graphic Assets/play/bg_bottom_blue");
         }
         g.pauseButton = Btn("pause", hud, () => g.BackToMenuAlertVisibility(true));
-        Button notes = g.openNotesButton = Btn("notes", hud, () =>
+        Button notes = g.openNotesButton = Btn("Button_notes_blu", hud, () =>
         {
             g.OpenNotebook();
             g.notesAnimator.SetTrigger("Notes_open");
