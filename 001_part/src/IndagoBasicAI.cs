@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -7,26 +6,14 @@ using UnityEngine;
 /// culprit, whose answers make the clues.
 /// </summary>
 public class IndagoBasicAI {
-    private const int characterCount = 50;
-
     private readonly byte[] aiValues;
     private readonly int questionCount;
-    private int culpritCharacter = -1;
+    private int culpritCharacter;
 
     public IndagoBasicAI (string resourcePath, int questionCount) {
         this.questionCount = questionCount;
 
-        SerializedByteArray table = Resources.Load<SerializedByteArray> (resourcePath);
-        if (table == null || table.aiValues == null) {
-            throw new ArgumentException ("No AI table at Resources/" + resourcePath);
-        }
-
-        // A short table would answer only for the first characters; it is reported, not padded.
-        if (table.aiValues.Length < characterCount * questionCount) {
-            Debug.LogWarning (string.Format ("AI table {0} has {1} values, {2} expected", resourcePath, table.aiValues.Length, characterCount * questionCount));
-        }
-
-        aiValues = table.aiValues;
+        aiValues = Resources.Load<SerializedByteArray> (resourcePath).aiValues;
         Debug.Log ("AI loaded: " + resourcePath);
     }
 
@@ -38,10 +25,6 @@ public class IndagoBasicAI {
     /// The culprit's answers, one per question.
     /// </summary>
     public bool[] GetCharacterAnswers () {
-        if (culpritCharacter < 0) {
-            throw new InvalidOperationException ("StartGame was not called");
-        }
-
         bool[] answers = new bool[questionCount];
         for (int q = 0; q < questionCount; q++) {
             answers[q] = GetQuestionAnswerWithCharacter (culpritCharacter, q);
