@@ -700,7 +700,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	/// The 0.45 s wait lets the notebook close before the next turn starts.
 	/// </summary>
 	IEnumerator closeRecapSequence() {
-		if (tutorial != null && tutorial.Phase == 5) {
+		if (tutorial != null && tutorial.Phase == 6) {
 			tutorialArrowNext.SetActive(false);
 		}
 		yield return new WaitForSeconds (0.45f);
@@ -916,8 +916,8 @@ public class GameplayGraphicInterface : MonoBehaviour {
 		AudioManager.Instance.BackgroundMusicPlay = false;
 		assassinImage.sprite = Resources.Load<Sprite>(characterResourceRootPath + "/guilty/" + string.Format ("{0:D2}",gameplayLogic.AssassinImageIndex) + "_guilty");
 		happyEndingAssassinImage.sprite = Resources.Load<Sprite>(characterResourceRootPath + "/news/" + string.Format ("{0:D2}",gameplayLogic.AssassinImageIndex) + "_news");
-		// The team whose turn it is lost, so the other team's score is shown.
-		int winnerScore = gameplayLogic.TeamTurn == 0 ? gameplayLogic.ScoreTeam2 : gameplayLogic.ScoreSingleplayerOrTeam1;
+		// In a team match the team whose turn it is lost, so the other team's score is shown.
+		int winnerScore = gameplayLogic.TeamTurn == 0 && additionalTeamGraphic != null ? gameplayLogic.ScoreTeam2 : gameplayLogic.ScoreSingleplayerOrTeam1;
         if (additionalSingleGraphic != null)
         {
             // Singleplayer score is time used out of 60, shown as remaining, e.g. 42 used shows
