@@ -14,18 +14,6 @@ namespace Tests
 			typeof(SocialManager).GetProperty("Authenticated").SetValue(SocialManager.Instance, false);
 		}
 
-		static void StartMatch(TestGame game)
-		{
-			game.Click("single");
-			game.Click("tutorial");
-			game.Click("ai_first");
-			game.Wait(3);
-			game.Click("continue");
-			game.Wait(2);
-			game.Click("cover");
-			game.Wait(1);
-		}
-
 		// Job 10: the cues start on their channel; with the sound off only the music cues play.
 		[Fact]
 		public void CuesPlayOnTheirChannelAndNoneOnAMutedOne()
@@ -33,7 +21,14 @@ namespace Tests
 			using (var game = new TestGame())
 			{
 				Assert.Contains("audio main_theme on AudioManager", game.TakeOutput());
-				StartMatch(game);
+				game.Click("single");
+				game.Click("tutorial");
+				game.Click("ai_first");
+				game.Wait(3);
+				game.Click("continue");
+				game.Wait(2);
+				game.Click("cover");
+				game.Wait(1);
 				Assert.Contains("audio game_theme on AudioManager", game.TakeOutput());
 				game.Click("tile0");
 				game.Wait(1);
