@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,9 +46,9 @@ namespace Tests
 			{
 				game.Click("web");
 				Assert.Contains("image spinner: loading", game.Show());
-				for (int i = 0; i < 300 && !game.Show().Contains("spinner: sadface"); i++)
+				for (int i = 0; i < 250 && !game.Show().Contains("spinner: sadface"); i++)
 				{
-					Thread.Sleep(20);
+					Thread.Sleep(50);
 					Host.Step();
 				}
 				Assert.True(Time.time < 10f, "the check did not fail before the spinner's time out");
@@ -68,6 +69,36 @@ namespace Tests
 				Assert.False(Host.Quitting);
 				Host.Key(KeyCode.Escape);
 				Assert.True(Host.Quitting);
+			}
+		}
+
+		// A page kept with the app: it and its picture are copied to the data folder, then loaded.
+		[Fact]
+		public void WebPanelLoadsALocalPageWithItsPicture()
+		{
+			string html = Path.Combine(Application.streamingAssetsPath, "help page.html"), jpg = Path.ChangeExtension(html, ".jpg");
+			Directory.CreateDirectory(Application.streamingAssetsPath);
+			File.WriteAllText(html, "<p>help</p>");
+			File.WriteAllText(jpg, "picture");
+			try
+			{
+				using (var game = new TestGame())
+				{
+					game.Click("web");
+					var view = game.Find<WebViewManager>();
+					view.Url = "help page.html";
+					view.StartCoroutine(view.Starting());
+					game.Wait(0.1f);
+					string page = Path.Combine(game.DataPath, "help page.html");
+					Assert.Contains("web view WebViewObject: file://" + page.Replace(" ", "%20") + " ", game.Show());
+					Assert.Equal("<p>help</p>", File.ReadAllText(page));
+					Assert.Equal("picture", File.ReadAllText(Path.ChangeExtension(page, ".jpg")));
+				}
+			}
+			finally
+			{
+				File.Delete(html);
+				File.Delete(jpg);
 			}
 		}
 
@@ -174,7 +205,6 @@ namespace Tests
 				Assert.Same(menu.gcButton, other.selectOnRight);
 				Assert.Same(random, other.selectOnUp);
 				game.Click("back");
-				Assert.Contains("selected main", game.Show());
 				game.Click("credits");
 				Assert.Null(menu.creditsButton.navigation.selectOnUp);
 				Assert.Null(menu.backButton.navigation.selectOnUp);

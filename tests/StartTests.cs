@@ -10,8 +10,8 @@ namespace Tests
 		{
 			using (var game = new TestGame())
 			{
-				Assert.NotNull(DataManager.Instance);
-				Assert.NotNull(AudioManager.Instance);
+				Assert.NotNull(game.Find<DataManager>());
+				Assert.NotNull(game.Find<AudioManager>());
 				Assert.NotNull(game.Find<SocialManager>());
 				Assert.NotNull(game.Find<LocalizationManager>());
 				Assert.False(DataManager.Instance.IsAndroidTV);
@@ -34,6 +34,8 @@ namespace Tests
 				game.Click("back");
 				game.Click("team");
 				Assert.Contains("tutorial_icon: button_ok", game.Show());
+				game.Click("tutorial");
+				game.Click("tutorial");
 				using (var again = game.Restart())
 				{
 					again.Click("single");
