@@ -94,7 +94,7 @@ namespace Tests
 			Assert.Equal(new[] { 4, 2 }, new[] { panel.index, panel.circle });
 			Assert.Equal(new[] { 0 }, panel.opened);
 
-			slot.TransitionData["clue"] = 3;
+			slot.TransitionData = new Dictionary<string, object> { { "clue", 3 } };
 			slot.SetState(5);
 			Assert.Equal(5, panel.ActualState);
 			Assert.Equal(3, panel.TransitionData["clue"]);
@@ -254,9 +254,11 @@ namespace Tests
 			GameObject grid = new GameObject("grid", typeof(GridLayoutGroup));
 			grid.transform.SetParent(canvas.transform);
 			GenericGridLayoutManager gm = grid.AddComponent<GenericGridLayoutManager>();
+			grid.GetComponent<GridLayoutGroup>().constraintCount = 0;
 			gm.ForceRefresh();
 			Assert.Equal(cellHeight, gm.grid.cellSize.y);
 			Assert.Equal(constraint, gm.grid.constraint);
+			Assert.Equal(cellHeight == 600f ? 2 : 0, gm.grid.constraintCount);
 		}
 
 		// Job 23, one test per helper with a rule.
