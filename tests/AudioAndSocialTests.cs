@@ -21,14 +21,7 @@ namespace Tests
 			using (var game = new TestGame())
 			{
 				Assert.Contains("audio main_theme on AudioManager", game.TakeOutput());
-				game.Click("single");
-				game.Click("tutorial");
-				game.Click("ai_first");
-				game.Wait(3);
-				game.Click("continue");
-				game.Wait(2);
-				game.Click("cover");
-				game.Wait(1);
+				new MatchDriver(game, true).Hunt();
 				Assert.Contains("audio game_theme on AudioManager", game.TakeOutput());
 				game.Click("tile0");
 				game.Wait(1);

@@ -221,9 +221,7 @@ public class AudioManager : MonoBehaviour {
     /// which switch mutes it.
     /// </summary>
     public static void PlayMusicParallel (string clipName, string channel) {
-        if (checkInstance ()) {
-            _instance.playParallel (clipName, channel);
-        }
+        PlayParallel (clipName, channel);
     }
 
     /// <summary>
