@@ -127,7 +127,8 @@ public static partial class Scenes
         g.koFeedbackObject = Badge("ko_badge", c);
 
         // The cover with the turn's clue; its intro animation ends with TrySetNotesStartTrigger.
-        Button cover = Btn("cover", c, g.StartHunt);
+        // It is the clue note: closing it puts the focus on a suspect, as closing the notebook does.
+        Button cover = Btn("cover", c, () => { g.StartHunt(); g.SelectFaceAfterNote(); });
         cover.gameObject.SetActive(false);
         g.coverObject = cover.gameObject;
         g.coverAnimator = Anim(cover.gameObject);

@@ -81,6 +81,12 @@ namespace Tests
 					Assert.All(keys, k => Assert.Equal(0, data.GetAchievement(k).percentCompleted));
 					Assert.Equal(DateTime.MinValue, data.GetLastReportDateForStoredAchievement("ACHI_ROLLCREDITS"));
 					Assert.False(data.PlayerUsedAllCharacters);
+
+					// A finished match adds 0.1f: from 99.9 that completes the achievement.
+					data.SaveAchievement(new Achievement("ACHI_PLAYALOT", 99.9, false, false, DateTime.MinValue));
+					game.TakeOutput();
+					SocialManager.Instance.UpdateAchievementProgressRelative(AchievementsKeyEnum.ACHI_PLAYALOT, 0.1f);
+					Assert.Contains("analytics got_achievement achievement=ACHI_PLAYALOT", game.TakeOutput());
 				}
 			}
 		}

@@ -76,6 +76,7 @@ namespace Tests
 				game.Wait(8);
 				Assert.Equal(!timeOver, m.On("arrest"));
 				Assert.Equal(timeOver ? L("ENDING_SP_LABEL_TIMEOVER") : null, m.Seen("time_over_label"));
+				Assert.Equal(timeOver ? new[] { "TimeOut_ENG", "TimeOut_" + LocalizationManager.LocalizationID } : new string[0], m.Ggi.timeOverAnimator.Triggers);
 				Assert.Equal(timeOver, game.TakeOutput().Contains("result=LOSE"));
 			}
 		}
@@ -283,6 +284,16 @@ namespace Tests
 						}
 					}
 				}
+				// The last unused question, one that splits the suspects, is the clue and not a discarded one.
+				logic.Reset();
+				int[] all = Enumerable.Range(0, 12).Select(logic.CharactedIndexForGridIndex).ToArray();
+				int last = Enumerable.Range(0, yes.Length).First(q => all.Select(c => says(c, q)).Distinct().Count() == 2);
+				var used = new[] { "exaustedQuestions", "discardedQuestions" }.Select(f => (HashSet<int>)typeof(GameplayLogic)
+					.GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(logic)).ToArray();
+				for (int q = 0; q < yes.Length; q++)
+					if (q != last) used[q % 2].Add(q);
+				logic.StartTurn();
+				Assert.Equal(last, logic.LastSelectedQuestion);
 			}
 		}
 
@@ -297,7 +308,8 @@ namespace Tests
 				var m = new MatchDriver(game, true);
 				m.Hunt();
 				Func<int> lit = () => game.Show().Split('\n').Count(l => l.StartsWith("image highlight"));
-				Assert.Equal(0, lit());
+				game.Wait(0.2f);
+				Assert.Equal(1, lit());
 				EventSystem.current.SetSelectedGameObject(m.Ggi.gManager.gridElements[3].gameObject);
 				Assert.Equal(1, lit());
 				EventSystem.current.SetSelectedGameObject(m.Ggi.openNotesButton.gameObject);

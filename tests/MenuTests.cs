@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,6 +35,16 @@ namespace Tests
 				string output = game.TakeOutput();
 				Assert.Contains("game center achievement ACHI_ROLLCREDITS: 100%", output);
 				Assert.Contains("analytics credits_opened", output);
+
+				// With the music off the credits leave the theme at volume 0; switching the music on brings it back.
+				game.Click("credits_close");
+				game.Click("options");
+				game.Click("music");
+				game.Click("credits");
+				game.Wait(1);
+				game.Click("credits_close");
+				game.Click("music");
+				Assert.Equal(1f, MainTheme().volume);
 			}
 		}
 
@@ -183,14 +194,15 @@ namespace Tests
 		}
 
 		// Job 19: on a TV the selection moves to the asked-for button after its delay and the
-		// navigation links are set.
+		// navigation links are set, in the menu and in a match.
 		[Fact]
 		public void FocusFollowsTheMenuOnTv()
 		{
 			using (var game = new TestGame(tv: true))
 			{
+				Action<string> focus = name => { game.Wait(0.7f); Assert.EndsWith("\nselected " + name + "\n", game.Show()); };
 				Assert.True(DataManager.Instance.IsAndroidTV);
-				game.Click("single");
+				game.Click("team");
 				Assert.Contains("selected options_menu", game.Show());
 				game.Wait(0.5f);
 				Assert.Contains("selected ai_random", game.Show());
@@ -205,9 +217,26 @@ namespace Tests
 				Assert.Same(menu.gcButton, other.selectOnRight);
 				Assert.Same(random, other.selectOnUp);
 				game.Click("back");
+				Assert.Same(menu.mainMenuButton.GetComponent<Button>(), menu.backButton.navigation.selectOnUp);
+				focus("team");
 				game.Click("credits");
 				Assert.Null(menu.creditsButton.navigation.selectOnUp);
 				Assert.Null(menu.backButton.navigation.selectOnUp);
+				game.Click("credits_close");
+
+				// A suspect in play after the cover and after the notebook; the zoomed one after its zoom.
+				var m = new MatchDriver(game, true);
+				m.Hunt();
+				focus("tile0");
+				game.Click("tile5");
+				game.Click("zoom_close");
+				focus("tile5");
+				m.Release(m.Innocents[0]);
+				int first = Enumerable.Range(0, 12).First(m.Logic.IsGridIndexInPlay);
+				game.Click("Button_notes_blu");
+				Assert.Same(m.Ggi.gManager.gridElements[first].GetComponent<Button>(), m.Ggi.openNotesButton.navigation.selectOnDown);
+				game.Click("notes_close");
+				focus("tile" + first);
 			}
 		}
 	}

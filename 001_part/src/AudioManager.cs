@@ -87,8 +87,9 @@ public class AudioManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Flips and stores the music switch; music playing is muted or unmuted, and the background
-    /// music starts if it was asked for while the switch was off. Returns the new state.
+    /// Flips and stores the music switch; music playing is muted or unmuted, and switched on, a
+    /// wanted background music plays at full volume (it starts if it was asked for while the switch
+    /// was off). Returns the new state.
     /// </summary>
     public bool SwitchMusicState () {
         bool state = !DataManager.MusicEnabled;
@@ -100,13 +101,14 @@ public class AudioManager : MonoBehaviour {
         if (backgroundSource != null) {
             backgroundSource.mute = !state;
 
-            if (state && backgroundMusicPlay && backgroundSource.clip != null && !backgroundSource.isPlaying) {
-                // Nothing faded is waiting to come back: a background that was never started
-                // plays at full volume.
+            if (state && backgroundMusicPlay && backgroundSource.clip != null) {
+                // A fade-out made while the switch was off (the credits) is not waited for.
                 stopBackgroundFade ();
                 backgroundVolume = 1f;
                 backgroundSource.volume = 1f;
-                backgroundSource.Play ();
+                if (!backgroundSource.isPlaying) {
+                    backgroundSource.Play ();
+                }
             }
         }
 

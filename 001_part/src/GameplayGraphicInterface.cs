@@ -371,17 +371,23 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	{
 		bool firstInitialized = false;
 		GameObject firstGridSelection = null;
-		
+		for (int i = 0; !firstInitialized && i < gManager.gridElements.Length; i++) {
+			if (gameplayLogic.IsGridIndexInPlay(i)) {
+				firstGridSelection = gManager.gridElements[i].gameObject;
+				firstInitialized = true;
+			}
+		}
 		return firstGridSelection;
 	}
 
 	public void ReselectLastButton()
 	{
+		SetSelectedGO(lastSelectedButton);
 	}
 
 	public void SelectFaceAfterNote()
 	{
-		
+		SetSelectedGO(GridSkimming());
 	}
 
 
@@ -407,6 +413,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	/// </summary>
 	public void SelectedTile(int index) {
 		int charId = gameplayLogic.MatchCharacterList[index];
+		lastSelectedButton = gManager.gridElements[index].gameObject;
 		activeZoomIndex = zoomsMap.aiValues[charId];
 		Button freeButton = null;
 		// In tutorial phase 2 the zoom's buttons are left as the tutorial set them and the
@@ -457,6 +464,8 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	public void ReloadNavigationNoteButton()
 	{
 		Navigation noteNavigation = openNotesButton.GetComponent<Button>().navigation;
+		noteNavigation.selectOnDown = GridSkimming().GetComponent<Button>();
+		openNotesButton.navigation = noteNavigation;
 	}
 
 	public Navigation ReloadSelectedNavigation(GameObject tileSelected)
@@ -563,7 +572,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 			timeOverAnimator.gameObject.SetActive(true);
 			// Fires the English timeout trigger, then also the language-specific one only if the
 			// animator defines it, so a missing parameter is never set.
-			timeOverAnimator.SetTrigger(Animator.StringToHash("TimeOut_ENG" + LocalizationManager.LocalizationID));
+			timeOverAnimator.SetTrigger(Animator.StringToHash("TimeOut_ENG"));
 			foreach(AnimatorControllerParameter param in timeOverAnimator.parameters) {
 				if(param.name == ("TimeOut_" + LocalizationManager.LocalizationID)) {
 					timeOverAnimator.SetTrigger(Animator.StringToHash("TimeOut_" + LocalizationManager.LocalizationID));

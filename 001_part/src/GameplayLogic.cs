@@ -252,7 +252,7 @@ public class GameplayLogic {
 
 			// all exaust, copy one from discarded
 
-			if (exaustedQuestions.Count + discardedQuestions.Count >= positiveQuestion.Length) {
+			if (newQuestionIndex == -1 && exaustedQuestions.Count + discardedQuestions.Count >= positiveQuestion.Length) {
 				IEnumerator<int> e = discardedQuestions.GetEnumerator();
 				e.MoveNext();
 				newQuestionIndex = e.Current;

@@ -383,6 +383,7 @@ public class Menu : SceneRoot {
 			yield return null;
 
         yield return new WaitForSeconds(0.5f);
+		EventSystem.current.SetSelectedGameObject(mainMenuButton);
 	}
 
 	public void ChangeNavigation(Button b)
@@ -424,5 +425,6 @@ public class Menu : SceneRoot {
 		Navigation newNav = new Navigation() { mode = Navigation.Mode.Explicit };
 		newNav.selectOnUp = b;
 		newNav.selectOnDown = gameCenterButton;
+		backButton.navigation = newNav;
 	}
 }

@@ -167,12 +167,13 @@ public class SocialManager : MonoBehaviour {
     public float UpdateAchievementProgressRelative(AchievementsKeyEnum key, float delta)
     {
         IAchievement achi = DataManager.Instance.GetAchievement(key.ToString());
-        // Adds the delta with no clamp; completion fires only when the total is exactly 100.
+        // Adds the delta with no clamp; completion fires when the total is 100 at the float
+        // precision of the delta.
         achi.percentCompleted += delta;
 
         Debug.Log("UpdateAchievementProgressRelative " + achi.id + "[" + achi.percentCompleted + "]");
 
-        if (achi.percentCompleted == 100.0)
+        if ((float)achi.percentCompleted == 100.0f)
         {
             Debug.Log("Completed achi " + achi.id);
             AnalyticsManager.GotAchi(achi.id);
