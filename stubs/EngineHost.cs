@@ -31,7 +31,8 @@ namespace UnityEngine
 			{ "es", SystemLanguage.Spanish } };
 
 		public static bool isPlaying { get { return true; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		/// <summary>The player stands in for the Android device (see Android.cs).</summary>
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string persistentDataPath { get { Directory.CreateDirectory (Host.DataPath); return Host.DataPath; } }
 		public static string streamingAssetsPath { get { return Path.Combine (AppContext.BaseDirectory, "StreamingAssets"); } }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.Impl;
@@ -12,6 +13,30 @@ namespace Tests
 		static void SignOut()
 		{
 			typeof(SocialManager).GetProperty("Authenticated").SetValue(SocialManager.Instance, false);
+		}
+
+		/// <summary>
+		/// The service as a device reaches it: loads hand out copies, the leaderboard leads with
+		/// another player, and reports stop answering after ten.
+		/// </summary>
+		class RemotePlatform : Local, ISocialPlatform
+		{
+			public int Reports;
+
+			public new void LoadAchievements(Action<IAchievement[]> callback)
+			{
+				base.LoadAchievements(all => callback(Array.ConvertAll(all, a => (IAchievement)new Achievement(a.id, a.percentCompleted, a.completed, a.hidden, a.lastReportedDate))));
+			}
+
+			public new void LoadScores(string board, Action<IScore[]> callback)
+			{
+				base.LoadScores(board, mine => callback(new IScore[] { new Score(board, 9000, "7", DateTime.Now, "9000", 1) }.Concat(mine).ToArray()));
+			}
+
+			public new void ReportProgress(string id, double progress, Action<bool> callback)
+			{
+				if (++Reports <= 10) base.ReportProgress(id, progress, callback);
+			}
 		}
 
 		// Job 10: the cues start on their channel; with the sound off only the music cues play.
@@ -86,7 +111,11 @@ namespace Tests
 					data.SaveAchievement(new Achievement("ACHI_PLAYALOT", 99.9, false, false, DateTime.MinValue));
 					game.TakeOutput();
 					SocialManager.Instance.UpdateAchievementProgressRelative(AchievementsKeyEnum.ACHI_PLAYALOT, 0.1f);
-					Assert.Contains("analytics got_achievement achievement=ACHI_PLAYALOT", game.TakeOutput());
+					Assert.Single(game.TakeOutput().Split('\n'), l => l.StartsWith("analytics got_achievement achievement=ACHI_PLAYALOT"));
+					// A victory adds 10: from 95 that passes 100 and completes it too.
+					data.SaveAchievement(new Achievement("ACHI_VICTORY1", 95, false, false, DateTime.MinValue));
+					SocialManager.Instance.UpdateAchievementProgressRelative(AchievementsKeyEnum.ACHI_VICTORY1, 10f);
+					Assert.Contains("analytics got_achievement achievement=ACHI_VICTORY1", game.TakeOutput());
 				}
 			}
 		}
@@ -134,9 +163,12 @@ namespace Tests
 				data.SaveAchievement(new Achievement("ACHI_SOCLOSE", 80, false, false, now.AddDays(-1)));
 				data.SaveAchievement(new Achievement("ACHI_TUTORIAL", 90, false, false, now.AddDays(-1)));
 				data.TotalScore = 800;
+				RemotePlatform remote = new RemotePlatform();
+				UnityEngine.Social.Active = remote;
 
 				SignOut();
 				SocialManager.Instance.StartAuthenticate(null);
+				Assert.Equal(1, remote.Reports);
 				game.Click("achievements");
 				game.Click("leaderboards");
 				string shown = game.TakeOutput();
@@ -215,6 +247,13 @@ namespace Tests
 				Host.Step();
 				Assert.True(source != null);
 				Assert.False(AudioManager.Instance.TryGetStandaloneAudioSource("Credits", out source));
+
+				// A key left blank, as the inspector keeps it, falls back to the object's name.
+				GameObject jingle = new GameObject("Jingle");
+				jingle.AddComponent<AudioSource>();
+				jingle.AddComponent<AudioManagerStandaloneSource>().sourceKey = "";
+				Host.Step();
+				Assert.True(AudioManager.Instance.TryGetStandaloneAudioSource("Jingle", out source));
 			}
 		}
 	}

@@ -134,6 +134,14 @@ namespace Tests
 			Assert.True(first == null);
 			Assert.Equal(new[] { 0 }, ((Panel)slot.TargetInstance).opened);
 			Assert.Equal(3, events);
+
+			// The editor's BuildAndWait command builds again over a built instance.
+			Panel second = (Panel)slot.TargetInstance;
+			typeof(FSMPlaceholder).GetMethod("editor_buildAndWait", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(slot, null);
+			Host.Wait(0.1f);
+			Assert.True(second == null);
+			Assert.True(slot.TargetInstance != null);
+			Assert.Equal(101, slot.ActualState);
 		}
 
 		[Fact]
@@ -192,8 +200,11 @@ namespace Tests
 			b.SetState(3);
 			Assert.Empty(m.In(2));
 			Assert.Equal(new[] { b }, m.In(3));
+			b.SetState(3);
+			Assert.Equal(new[] { b }, m.In(3));
 
 			m.DeleteFromAll(b);
+			Assert.Empty(m.In(3));
 			b.SetState(4);
 			Assert.Empty(m.Group(1));
 			Assert.Empty(m.In(4));

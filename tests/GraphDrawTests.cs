@@ -44,5 +44,13 @@ namespace Tests
 		{
 			Assert.Equal(expected, Flat(Tree().PrintToStringToLevel(depth)));
 		}
+
+		[Fact]
+		public void PrintsAChildlessRootAsAGraphOfItself()
+		{
+			DrawableNode root = new DrawableNode("A");
+			Assert.Equal("digraph G_A { A; }", Flat(root.PrintToString()));
+			Assert.Equal("digraph G_A {A; }", Flat(root.PrintToStringToLevel(1)));
+		}
 	}
 }

@@ -38,6 +38,9 @@ namespace Tests
 				game.Wait(4);
 				Assert.Equal("39 " + L("ENDING_LABEL_POINTS"), m.Seen("ending_score"));
 				Assert.Contains("result=VICTORY, winner_score=39", game.TakeOutput());
+				// A match already won is not reported again as abandoned when the app quits.
+				Application.Quit();
+				Assert.DoesNotContain("ABANDONED", game.TakeOutput());
 			}
 		}
 
@@ -77,7 +80,7 @@ namespace Tests
 				Assert.Equal(!timeOver, m.On("arrest"));
 				Assert.Equal(timeOver ? L("ENDING_SP_LABEL_TIMEOVER") : null, m.Seen("time_over_label"));
 				Assert.Equal(timeOver ? new[] { "TimeOut_ENG", "TimeOut_" + LocalizationManager.LocalizationID } : new string[0], m.Ggi.timeOverAnimator.Triggers);
-				Assert.Equal(timeOver, game.TakeOutput().Contains("result=LOSE"));
+				Assert.Equal(timeOver, game.TakeOutput().Contains("result=LOSE, winner_score=60, turns=9,"));
 			}
 		}
 
@@ -100,6 +103,7 @@ namespace Tests
 				game.Click("arrest");
 				game.Wait(4);
 				Assert.Equal(string.Format(L("ENDING_TP_LABEL_RESOLVED_TITLE"), 2), m.Seen("news_title"));
+				Assert.Contains("result=VICTORY, winner_score=6, turns=1, score_team1=5, score_team2=6, winner_team=2", game.TakeOutput());
 				game.Click("details");
 				game.Wait(1);
 				Assert.Equal(L("ENDING_LABEL_TEAM2_WINNER"), m.Seen("notes_winner_label"));

@@ -91,6 +91,8 @@ namespace Tests
 			Directory.CreateDirectory(Application.streamingAssetsPath);
 			File.WriteAllText(html, "<p>help</p>");
 			File.WriteAllText(jpg, "picture");
+			string notes = Path.Combine(Application.streamingAssetsPath, "notes.html");
+			File.WriteAllText(notes, "<p>notes</p>");
 			try
 			{
 				using (var game = new TestGame())
@@ -104,12 +106,19 @@ namespace Tests
 					Assert.Contains("web view WebViewObject: file://" + page.Replace(" ", "%20") + " ", game.Show());
 					Assert.Equal("<p>help</p>", File.ReadAllText(page));
 					Assert.Equal("picture", File.ReadAllText(Path.ChangeExtension(page, ".jpg")));
+
+					// A page without a picture of its name is loaded all the same.
+					view.Url = "notes.html";
+					view.StartCoroutine(view.Starting());
+					game.Wait(0.1f);
+					Assert.Contains("web view WebViewObject: file://" + Path.Combine(game.DataPath, "notes.html") + " ", game.Show());
 				}
 			}
 			finally
 			{
 				File.Delete(html);
 				File.Delete(jpg);
+				File.Delete(notes);
 			}
 		}
 

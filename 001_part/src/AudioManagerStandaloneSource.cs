@@ -12,7 +12,7 @@ public class AudioManagerStandaloneSource : MonoBehaviour {
             source = GetComponent<AudioSource>();
         }
 
-        if (sourceKey == null) {
+        if (string.IsNullOrEmpty(sourceKey)) {
             sourceKey = name;
         }
 

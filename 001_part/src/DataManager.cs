@@ -35,7 +35,7 @@ public class DataManager : MonoBehaviour {
         _instance = this;
         DontDestroyOnLoad (gameObject);
         Input.multiTouchEnabled = false;
-        isAndroidTV = isAndroidTv();
+        isAndroidTV = Application.platform == RuntimePlatform.Android && isAndroidTv();
     }
 
     /// <summary>
@@ -276,7 +276,7 @@ public class DataManager : MonoBehaviour {
 
     /// <summary>
     /// Reads the current UI mode type through the Android Java bridge and compares it with
-    /// UI_MODE_TYPE_TELEVISION.
+    /// UI_MODE_TYPE_TELEVISION. The bridge is there on Android only.
     /// </summary>
     private bool isAndroidTv() {
         AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");

@@ -75,10 +75,15 @@ public class FSMMaster : FSMLazyElement {
 
   /// <summary>
   /// Runs before the state changes, so ActualState is still the old key; the did-change handler
-  /// then adds the element under the new one.
+  /// then adds the element under the new one. A state entered again sends no did-change while
+  /// NotifyOnlyIfChange holds, so the element then stays where it is.
   /// </summary>
   void autotrackWillChangeFunc(FSMElement e, int next, int tevt, FSMElement trigger)
   {
+    if (e.NotifyOnlyIfChange && next == e.ActualState)
+    {
+      return;
+    }
     removeFromStateMap(e.ActualState, e);
   }
 
@@ -122,6 +127,7 @@ public class FSMMaster : FSMLazyElement {
     {
       element.ElementWillChangeState -= autotrackWillChangeFunc;
       element.ElementDidChangeState -= autotrackDidChangeFunc;
+      removeFromStateMap(element.ActualState, element);
     }
   }
 

@@ -147,8 +147,11 @@ public class FSMPlaceholder : FSMElement
   [ContextMenu("BuildAndWait")]
   void editor_buildAndWait()
   {
-    // Forces apart first, so the editor command builds even when the placeholder is already built.
+    // Forces apart first, so the editor command builds even when the placeholder is already built;
+    // the instance built before is destroyed, as dispose does.
     actualState = (int) PlaceholderStates.apart;
+    if (targetInstance != null) Destroy(targetInstance.gameObject);
+    targetInstance = null;
     SetState((int) PlaceholderStates.buildAndWait, 0);
   }
 }

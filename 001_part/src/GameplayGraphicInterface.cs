@@ -121,11 +121,13 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	bool startingGame;
 	/// <summary>
 	/// A match still running when the app quits is reported as abandoned with zero winner score and
-	/// winner team 0.
+	/// winner team 0; a match already won or lost is not.
 	/// </summary>
 	void OnApplicationQuit() {
 		// ANALYTICS
-		AnalyticsManager.MatchEnd(additionalTeamGraphic == null, "ABANDONED", 0, gameplayLogic.TurnCounter, gameplayLogic.ScoreSingleplayerOrTeam1, gameplayLogic.ScoreTeam2, 0);
+		if (!gameplayLogic.IsGameOver) {
+			AnalyticsManager.MatchEnd(additionalTeamGraphic == null, "ABANDONED", 0, gameplayLogic.TurnCounter, gameplayLogic.ScoreSingleplayerOrTeam1, gameplayLogic.ScoreTeam2, 0);
+		}
 		// ANALYTICS
 	}
 
@@ -1019,7 +1021,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 		}
 
 		AnalyticsManager.ClueInfo(gameplayLogic.Clue, gameplayLogic.TurnReleasedCount, false);
-		AnalyticsManager.MatchEnd(additionalTeamGraphic == null, "VICTORY", winnerScore, gameplayLogic.TurnCounter, gameplayLogic.ScoreSingleplayerOrTeam1, gameplayLogic.ScoreTeam2, gameplayLogic.TeamTurn);
+		AnalyticsManager.MatchEnd(additionalTeamGraphic == null, "VICTORY", winnerScore, gameplayLogic.TurnCounter, gameplayLogic.ScoreSingleplayerOrTeam1, gameplayLogic.ScoreTeam2, trigger);
 	}
 
 	public void OpenDetails() {

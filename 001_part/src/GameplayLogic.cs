@@ -380,8 +380,8 @@ public class GameplayLogic {
 		// end ROUND
 		turnReleasedWitness.Clear();
 		
-		// Single-player time runs out strictly above 60, while WillTimeOver uses >= 60.
-		isAssassinFreed = isAssassinFreed || (isSingleplayer && (totalScore > 60));
+		// Single-player time runs out at 60, as in WillTimeOver.
+		isAssassinFreed = isAssassinFreed || (isSingleplayer && (totalScore >= 60));
 		
 		// if gameover, stay with this trun, no more increment
 		if (!isAssassinFreed) {

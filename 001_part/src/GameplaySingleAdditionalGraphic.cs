@@ -46,6 +46,7 @@ public class GameplaySingleAdditionalGraphic : MonoBehaviour {
 		
 		totalScoreLabel.text = "00";
 		clockTime.color = normalClockColor;
+		clockTitle.color = normalClockColor;
 	}
 
 	public IEnumerator AnimateClock(int totalScore) {

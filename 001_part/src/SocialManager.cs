@@ -99,6 +99,8 @@ public class SocialManager : MonoBehaviour {
 
     void ProcessLoadedScores(IScore[] scores)
     {
+        // The leaderboard holds every player's score; only the local user's is compared.
+        scores = Array.FindAll(scores, s => s.userID == Social.localUser.id);
         if (scores.Length == 0)
         {
             Debug.Log("no scores found");
@@ -149,11 +151,11 @@ public class SocialManager : MonoBehaviour {
             while (updateIndex < achievements.Length)
             {
                 // A negative result means the local entry needs pushing. It is reported, then the
-                // rest of the array, from this item on, is processed again in the callback, so
-                // reports go out one at a time.
+                // rest of the array, after this item, is processed in the callback, so reports go
+                // out one at a time.
                 if (dataManager.UpdateAchievement(achievements[updateIndex]) < 0){
                     dataManager.GetAchievement(achievements[updateIndex].id).ReportProgress((syncResult) =>{
-                        ProcessLoadedAchievements(achievements.SubArray<IAchievement>(updateIndex, achievements.Length-updateIndex));
+                        ProcessLoadedAchievements(achievements.SubArray<IAchievement>(updateIndex + 1, achievements.Length-updateIndex-1));
                     });
 
                     break;
@@ -167,19 +169,18 @@ public class SocialManager : MonoBehaviour {
     public float UpdateAchievementProgressRelative(AchievementsKeyEnum key, float delta)
     {
         IAchievement achi = DataManager.Instance.GetAchievement(key.ToString());
-        // Adds the delta with no clamp; completion fires when the total is 100 at the float
-        // precision of the delta.
+        // Adds the delta with no clamp; completion fires when the total reaches or passes 100, at
+        // the float precision of the delta, from below.
         achi.percentCompleted += delta;
 
         Debug.Log("UpdateAchievementProgressRelative " + achi.id + "[" + achi.percentCompleted + "]");
 
-        if ((float)achi.percentCompleted == 100.0f)
+        if ((float)achi.percentCompleted >= 100.0f && (float)(achi.percentCompleted - delta) < 100.0f)
         {
             Debug.Log("Completed achi " + achi.id);
             AnalyticsManager.GotAchi(achi.id);
             UnityEngine.Social.ReportProgress(GetAndroidAchievement(key), 100.0, (success) =>
             {
-                AnalyticsManager.GotAchi(achi.id);
             });
         }
 

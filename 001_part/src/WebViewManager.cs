@@ -231,10 +231,13 @@ public class WebViewManager : MonoBehaviour
 					var www = new WWW(src);
 					yield return www;
 					result = www.bytes;
-				} else {
+				} else if (System.IO.File.Exists(src)) {
 					result = System.IO.File.ReadAllBytes(src);
 				}
-				System.IO.File.WriteAllBytes(dst, result);
+				// A page without a picture of its name has nothing to copy for it.
+				if (result != null) {
+					System.IO.File.WriteAllBytes(dst, result);
+				}
 				if (ext == ".html") {
 					webViewObject.LoadURL("file://" + dst.Replace(" ", "%20"));
 					break;

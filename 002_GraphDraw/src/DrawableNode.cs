@@ -25,13 +25,13 @@ namespace GraphDraw
 
 		public string PrintToStringNoClosure(string graphName = null, bool isRoot = true, string[] attributes = null) 
 		{
-			if(children == null || children.Length == 0)
+			if(!isRoot && (children == null || children.Length == 0))
 			{
 				return this.name + ";";
 			}
 
-			string[] childrenStrings = new string[children.Length];
-			for(int i = 0; i < children.Length; i++)
+			string[] childrenStrings = new string[children == null ? 0 : children.Length];
+			for(int i = 0; i < childrenStrings.Length; i++)
 			{
 				// A child that has children returns text starting with its own name, giving
 				// chained edges such as "A -> B -> C;".
@@ -57,6 +57,11 @@ namespace GraphDraw
 						result += i + "\n";
 					}
 				}
+				// A root without children is the graph's only statement.
+				if(childrenStrings.Length == 0)
+				{
+					result += name + ";\n";
+				}
 			}
 			foreach(var s in childrenStrings)
 			{
@@ -72,14 +77,14 @@ namespace GraphDraw
 
 		public string PrintToStringToLevel(int depth, string graphName = null, bool isRoot = true) 
 		{
-			if(depth < 0 || children == null || children.Length == 0)
+			if(!isRoot && (depth < 0 || children == null || children.Length == 0))
 			{
 				return this.name + ";";
 			}
 
 			string[] childrenStrings = new string[0];
 			// Each level passes depth - 1, so depth 0 still writes the root's own edges.
-			if(depth >= 0)
+			if(depth >= 0 && children != null)
 			{
 				childrenStrings = new string[children.Length];
 
@@ -99,6 +104,11 @@ namespace GraphDraw
 			if(isRoot)
 			{
 				result = "digraph " + graphName + " {";
+				// A root without children, or cut off below depth 0, is the graph's only statement.
+				if(childrenStrings.Length == 0)
+				{
+					result += name + ";";
+				}
 			}
 			foreach(var s in childrenStrings)
 			{
