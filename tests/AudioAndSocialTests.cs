@@ -39,7 +39,7 @@ namespace Tests
 			}
 		}
 
-		// Job 10: the cues start on their channel; with the sound off only the music cues play.
+		// The cues start on their channel; with the sound off only the music cues play.
 		[Fact]
 		public void CuesPlayOnTheirChannelAndNoneOnAMutedOne()
 		{
@@ -74,7 +74,7 @@ namespace Tests
 			}
 		}
 
-		// Job 11: progress kept with its date across runs, reported once; complete all; reset.
+		// Progress kept with its date across runs, reported once; complete all; reset.
 		[Fact]
 		public void AchievementsAreKeptCompletedAndReset()
 		{
@@ -120,7 +120,7 @@ namespace Tests
 			}
 		}
 
-		// Job 12: the screens show at once when signed in, after sign-in otherwise; the sync then
+		// The screens show at once when signed in, after sign-in otherwise; the sync then
 		// takes the platform's newer progress and higher total.
 		[Fact]
 		public void SocialScreensWaitForSignInAndSync()
@@ -235,7 +235,7 @@ namespace Tests
 			}
 		}
 
-		// Issue 7 item 4: the script deregisters its key when destroyed, even while its source lives.
+		// The script deregisters its key when destroyed, even while its source lives.
 		[Fact]
 		public void StandaloneSourceDeregistersWhenDestroyed()
 		{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 20-23 and the rules of issue 9: components built from code on the engine stand-in.</summary>
+	/// <summary>Components built from code on the engine stand-in, and the rules they rest on.</summary>
 	public class ComponentTests : IDisposable
 	{
 		class Panel : FSMLazyElement
@@ -52,7 +52,6 @@ namespace Tests
 			return slot;
 		}
 
-		// Job 20
 		[Fact]
 		public void QuestionViewerWrapsAroundTheLoadedList()
 		{
@@ -71,7 +70,6 @@ namespace Tests
 			Assert.Contains("text question: " + list[1] + "\n", Host.Show());
 		}
 
-		// Job 21
 		[Fact]
 		public void PlaceholderBuildsOpensForwardsAndDisposesItsLazyElement()
 		{
@@ -210,7 +208,7 @@ namespace Tests
 			Assert.Empty(m.In(4));
 		}
 
-		// Job 22: categories at the 6 and 12 cm cut-offs (254 dpi: 100 px a cm), and the paths they pick.
+		// Categories at the 6 and 12 cm cut-offs (254 dpi: 100 px a cm), and the paths they pick.
 		[Theory]
 		[InlineData(599, 254f, DeviceInfo.DeviceCategory.phone, "_phone", "ui/Phone/pad_phone")]
 		[InlineData(600, 254f, DeviceInfo.DeviceCategory.phablet, "_tablet", "ui/Tablet/pad_tablet")]
@@ -225,7 +223,7 @@ namespace Tests
 			Assert.Equal(prefab, DeviceInfo.GetDeviceDependentPrefabLoadPath("ui", "pad"));
 		}
 
-		// Job 18's cut-offs: width/height below 0.6333 is 16:9, below 0.7125 3:2, else 4:3; iPhone X spacing.
+		// The grid layout's cut-offs: width/height below 0.6333 is 16:9, below 0.7125 3:2, else 4:3; iPhone X spacing.
 		[Theory]
 		[InlineData(633, 1000, 530f, 16f)]
 		[InlineData(1125, 2436, 530f, 10f)]
@@ -272,7 +270,7 @@ namespace Tests
 			Assert.Equal(cellHeight == 600f ? 2 : 0, gm.grid.constraintCount);
 		}
 
-		// Job 23, one test per helper with a rule.
+		// One test per helper with a rule.
 		[Fact]
 		public void ArrayPrintToStringPutsCommasOnlyBetween()
 		{

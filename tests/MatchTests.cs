@@ -257,7 +257,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Issue 5: each clue is the culprit's answer (read from the AI table) and, while an unshown
+		/// Each clue is the culprit's answer (read from the AI table) and, while an unshown
 		/// question still splits the suspects in play, never one they all answer alike.
 		/// </summary>
 		[Fact]
@@ -302,7 +302,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Issue 7 items 2 and 3: a tile's highlight follows the focus (kept while it moves to the notes), and SetSelectedGO moves it after its
+		/// A tile's highlight follows the focus (kept while it moves to the notes), and SetSelectedGO moves it after its
 		/// delay.</summary>
 		[Fact]
 		public void FocusLightsTheTileAndMovesAfterTheDelay()

@@ -15,7 +15,7 @@ namespace Tests
 			return Array.Find(AudioManager.Instance.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "main_theme");
 		}
 
-		// Job 14: the music fades out and back; the roll-credits achievement needs 1 s open.
+		// The music fades out and back; the roll-credits achievement needs 1 s open.
 		[Fact]
 		public void CreditsFadeTheMusicAndGrantTheAchievementAfterOneSecond()
 		{
@@ -48,7 +48,7 @@ namespace Tests
 			}
 		}
 
-		// Job 15: offline the spinner ends on the sad face; a page shown hands http(s) links outside;
+		// Offline the spinner ends on the sad face; a page shown hands http(s) links outside;
 		// Escape closes the panel, then quits.
 		[Fact]
 		public void WebPanelChecksTheConnectionAndEscapeClosesItOrQuits()
@@ -122,7 +122,7 @@ namespace Tests
 			}
 		}
 
-		// Job 16: each outside link opens its address; the other games link also sends its event.
+		// Each outside link opens its address; the other games link also sends its event.
 		[Fact]
 		public void OutsideLinksOpenTheirAddress()
 		{
@@ -141,7 +141,7 @@ namespace Tests
 			}
 		}
 
-		// Job 17: the system language's texts and banner, English for a language the map lacks or
+		// The system language's texts and banner, English for a language the map lacks or
 		// an unknown one; a missing key shows itself.
 		[Theory]
 		[InlineData("it_IT.UTF-8", "ITA", "main_logo_ITA", "Giocatore singolo")]
@@ -173,7 +173,7 @@ namespace Tests
 			}
 		}
 
-		// Job 18: the match grid takes the layout of the screen's shape; the tall screen is letterboxed.
+		// The match grid takes the layout of the screen's shape; the tall screen is letterboxed.
 		[Theory]
 		[InlineData(1080, 1920, "16:9", false)]
 		[InlineData(1280, 1920, "3:2", false)]
@@ -202,7 +202,7 @@ namespace Tests
 			}
 		}
 
-		// Job 19: on a TV the selection moves to the asked-for button after its delay and the
+		// On a TV the selection moves to the asked-for button after its delay and the
 		// navigation links are set, in the menu and in a match.
 		[Fact]
 		public void FocusFollowsTheMenuOnTv()

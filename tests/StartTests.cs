@@ -20,7 +20,7 @@ namespace Tests
 			}
 		}
 
-		// Job 2: each mode has its own tutorial switch, saved for the next run.
+		// Each mode has its own tutorial switch, saved for the next run.
 		[Fact]
 		public void TutorialSwitchIsKeptPerModeAcrossRuns()
 		{
@@ -48,7 +48,7 @@ namespace Tests
 			}
 		}
 
-		// Job 3: the AI picked (or a random one), the headline, then the match with its first clue.
+		// The AI picked (or a random one), the headline, then the match with its first clue.
 		[Theory]
 		[InlineData("single", "ai_random", -1, "LOADING_SP_LABEL0")]
 		[InlineData("team", "ai_second", 1, "LOADING_TP_LABEL0")]
@@ -78,7 +78,7 @@ namespace Tests
 			}
 		}
 
-		// Job 9: the switches mute what plays and are kept for the next run.
+		// The switches mute what plays and are kept for the next run.
 		[Fact]
 		public void MusicAndSoundSwitchesAreKeptAcrossRuns()
 		{
