@@ -27,10 +27,10 @@ public class GameplayAudioManagerEntry : AudioManagerEntry {
         AudioManager.PlayParallel ("m_new_clue_" + rand.Next(2), "Music");
     }
 
-    public void PlayRelease (FSMElement index) {
+    public void PlayRelease (FSMElement zoomImage) {
         // The release sound follows the gender value of the character in that slot. The music
         // cycles through nine cues, 0 to 8, then wraps.
-        AudioManager.PlayParallel ("release_" + genderMap.aiValues[logic.MatchCharacterList[index.index]], "Sound");
+        AudioManager.PlayParallel ("release_" + genderMap.aiValues[logic.MatchCharacterList[zoomImage.index]], "Sound");
         AudioManager.PlayMusicParallel ("m_release_" + nextReleaseIndex, "Music");
         nextReleaseIndex = (nextReleaseIndex + 1) % 9;
     }

@@ -153,10 +153,10 @@ public class GameplayGraphicInterface : MonoBehaviour {
 				b.interactable = false;
             }
 			// Uses b without the null check above, so every grid element must carry a Button.
-			Transform[] buttons = b.GetComponentsInChildren<Transform>();
+			Transform[] children = b.GetComponentsInChildren<Transform>();
 			// Child index 3 of each grid button is hidden at start; this depends on the prefab's
 			// child order, counting the button's own transform as index 0.
-			buttons[3].gameObject.SetActive(false);
+			children[3].gameObject.SetActive(false);
 		}
 
 		if (DataManager.IsIphoneX) {
@@ -191,7 +191,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	/// </summary>
 	void StartGame() {
 		gManager.ForceRefresh();
-		int witnessIndex = -1;
+		int forcedAssassinIndex = -1;
 		if(!ISMatchConfiguration.SharedInstance.IsTutorial) {
 			Destroy(tutorial.gameObject);
 		}
@@ -199,12 +199,12 @@ public class GameplayGraphicInterface : MonoBehaviour {
 			tutorial.SetButtonGroupInteractivity(0, false);
 			tutorial.PhaseEndedCallback += tutorialPhaseEnded;
 			System.Random rand = new System.Random();
-			// Random.Next(11) + 1 gives a witness index in 1..11, so index 0 is never picked in
-			// the tutorial; witnessIndex stays -1 otherwise.
-			witnessIndex = rand.Next(11) + 1; // del tutorial, escludo il primo
+			// Random.Next(11) + 1 puts the assassin at a grid index in 1..11, so index 0 is never
+			// the assassin in the tutorial; forcedAssassinIndex stays -1 otherwise.
+			forcedAssassinIndex = rand.Next(11) + 1; // del tutorial, escludo il primo
 		}
 
-		gameplayLogic.Reset(witnessIndex);
+		gameplayLogic.Reset(forcedAssassinIndex);
 		// Must be set before StartTurn so the first callback takes the power-up sequence instead
 		// of a plain turn.
 		startingGame = true;
@@ -424,8 +424,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 			StartCoroutine(tutorialZoom());
 		}
 		else {
-			Button freeButton2 = zooms[activeZoomIndex].GetComponent<Button>();
-            freeButton2.interactable = true;
+			zooms[activeZoomIndex].GetComponent<Button>().interactable = true;
             Button[] buttons = zooms[activeZoomIndex].GetComponentsInChildren<Button>();
 			// Child Button order matters: [0] is the zoom panel itself, [1] is enabled here.
 			buttons[1].interactable = true;
@@ -486,13 +485,13 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	/// Disables the free button at once so a second tap cannot release twice during the 1.5 s
 	/// feedback.
 	/// </summary>
-	public void FreeWitness(FSMElement index) {
+	public void FreeWitness(FSMElement zoomImage) {
 		Button freeButton = zooms[activeZoomIndex].GetComponent<Button>();
 		freeButton.interactable = false;
 		setLastClue();
 		// The logic returns -1 when the released suspect is the culprit, otherwise the released
 		// count.
-		int releasedCount = gameplayLogic.FreeWitness(index.index);
+		int releasedCount = gameplayLogic.FreeWitness(zoomImage.index);
 		if (releasedCount != -1) {
 			notesButtonAnimator.SetTrigger(Animator.StringToHash("Notes_release"));
 			allInOneFeedback.PlayOK();
@@ -500,7 +499,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 		else {
 			allInOneFeedback.PlayKO();
 		}
-		StartCoroutine (freeWitnessSequence(index.index, releasedCount));
+		StartCoroutine (freeWitnessSequence(zoomImage.index, releasedCount));
 	}
 
 	/// <summary>
@@ -1083,9 +1082,9 @@ public class GameplayGraphicInterface : MonoBehaviour {
 		}
 
 		if (additionalSingleGraphic != null) {
-			int textInSeconds = Mathf.Max(60 - total, 0);
+			int minutesLeft = Mathf.Max(60 - total, 0);
 			// nota la variazione si attiva su total
-			allInOneFeedback.UpdateClock(additionalSingleGraphic.ClockText(), string.Format("{0:D2}:00", textInSeconds), gameplayLogic.IsFreeNowOrGoTimeOver());
+			allInOneFeedback.UpdateClock(additionalSingleGraphic.ClockText(), string.Format("{0:D2}:00", minutesLeft), gameplayLogic.IsFreeNowOrGoTimeOver());
 			additionalSingleGraphic.UpdateScore(teamOrReleased, round, total, true, gameplayLogic.IsFreeNowOrGoTimeOver());
 		}
 	}
@@ -1105,30 +1104,30 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	/// that group's achievement. Must run before blackOut clears the list.
 	/// </summary>
 	private void checkRacistsAcheivements() {
-		HashSet<int> nonbelievers = new HashSet<int>(new int[]{0, 4, 6, 11, 13, 15, 27, 28, 29, 31, 34, 35, 36, 37, 38, 40, 44, 45});
-		int nonbelieversCounter = 0;
-		HashSet<int> rappers = new HashSet<int>(new int[]{4, 11, 20, 21, 22, 23, 24, 28, 39, 43});
-		int rappersCounter = 0;
+		HashSet<int> women = new HashSet<int>(new int[]{0, 4, 6, 11, 13, 15, 27, 28, 29, 31, 34, 35, 36, 37, 38, 40, 44, 45});
+		int womenCounter = 0;
+		HashSet<int> blackPeople = new HashSet<int>(new int[]{4, 11, 20, 21, 22, 23, 24, 28, 39, 43});
+		int blackPeopleCounter = 0;
 		HashSet<int> nerds = new HashSet<int>(new int[]{7, 8, 9, 11, 12, 17, 23, 32, 35, 37, 41, 45});
 		int nerdsCounter = 0;
 
 		foreach(int index in blackOutAnimationElements) {
 			int charId = gameplayLogic.CharactedIndexForGridIndex(index);
-			if(nonbelievers.Contains(charId)) {
-				nonbelieversCounter++;
+			if(women.Contains(charId)) {
+				womenCounter++;
 			}
-			if(rappers.Contains(charId)) {
-				rappersCounter++;
+			if(blackPeople.Contains(charId)) {
+				blackPeopleCounter++;
 			}
 			if(nerds.Contains(charId)) {
 				nerdsCounter++;
 			}
 		}
 
-		if(nonbelieversCounter>=2) {
+		if(womenCounter>=2) {
 			SocialManager.Instance.UpdateAchievementProgressAbsolute(AchievementsKeyEnum.ACHI_RACIST_WOMEN, 100f);
 		}
-		if(rappersCounter>=2) {
+		if(blackPeopleCounter>=2) {
 			SocialManager.Instance.UpdateAchievementProgressAbsolute(AchievementsKeyEnum.ACHI_RACIST_BLACK, 100f);
 		}
 		if(nerdsCounter>=2) {
@@ -1210,7 +1209,7 @@ public class GameplayGraphicInterface : MonoBehaviour {
 	}
 
 	Button highlightInnocentWitness() {
-		// The tutorial always uses grid index 0, which StartGame's random witness excludes.
+		// The tutorial always uses grid index 0, which StartGame never makes the assassin.
 		return highlightWitness(0, true);
 	}
 
