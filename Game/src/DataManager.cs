@@ -261,11 +261,11 @@ public class DataManager : MonoBehaviour {
             IAchievement achi = GetAchievement(k);
             achi.percentCompleted = 100d;
             if (k.Equals (AchievementsKeyEnum.ACHI_ALL_SUSPECTS.ToString())) {
-                HashSet<int> temp = new HashSet<int>();
+                HashSet<int> allCharacters = new HashSet<int>();
                 for(int i=0; i < 50; i++) {
-                    temp.Add(i);
+                    allCharacters.Add(i);
                 }
-                this.SaveUsedCharacterSet(temp);
+                this.SaveUsedCharacterSet(allCharacters);
             }
             this.UpdateAchievement(achi);
             achis.Add(achi);

@@ -31,7 +31,7 @@ public class GenericGridLayoutManager : MonoBehaviour
     /// </summary>
     public bool Is916 {
         get {
-            return (float)canvas.pixelRect.width / (float)canvas.pixelRect.height < 0.75f;
+            return canvas.pixelRect.width / canvas.pixelRect.height < 0.75f;
         }
     }
 
@@ -69,7 +69,7 @@ public class GenericGridLayoutManager : MonoBehaviour
             d_cHeight = canvas.pixelRect.height;
             d_cWidth = canvas.pixelRect.width;
 
-            float ratio = (float)d_cWidth / (float)d_cHeight;
+            float ratio = d_cWidth / d_cHeight;
 
             Debug.Log($"ratio is  {ratio}[test is {0.75f} - with safety {0.63750005f} ]");
             // 1080x1920 gives 0.5625 and takes the tall settings. 1536x2048 gives 0.75 and takes

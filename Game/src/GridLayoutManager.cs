@@ -63,20 +63,11 @@ public class GridLayoutManager : MonoBehaviour
 		{
 			this.d_cHeight = this.canvas.pixelRect.height;
 			this.d_cWidth = this.canvas.pixelRect.width;
-			float num = this.d_cWidth / this.d_cHeight;
-			Debug.Log(string.Concat(new object[]
-			{
-				"ratio is  ",
-				num,
-				"[test is ",
-				0.75f,
-				" - with safety ",
-				0.63750005f,
-				" ]"
-			}));
+			float ratio = this.d_cWidth / this.d_cHeight;
+			Debug.Log($"ratio is  {ratio}[test is {0.75f} - with safety {0.63750005f} ]");
 			// The cutoffs used here (0.6333 and 0.7125) differ from those in Is916 and Is23, so a
 			// ratio of 0.65 gets the 3/2 layout here while Is916 reports true.
-			if (num < 0.6333333f)
+			if (ratio < 0.6333333f)
 			{
 				Debug.Log("16/9");
 				this.grid.cellSize = this.cellSize_916;
@@ -108,7 +99,7 @@ public class GridLayoutManager : MonoBehaviour
 					this.grid.spacing = this.spacing_IphoneX;
 				}
 			}
-			else if (num < 0.7125f)
+			else if (ratio < 0.7125f)
 			{
 				Debug.Log("3/2");
 				this.grid.cellSize = this.cellSize_23;
@@ -139,10 +130,10 @@ public class GridLayoutManager : MonoBehaviour
 				this.grid.padding = new RectOffset(0, 0, 78, 256);
 				// Vertical padders copy the grid's top and bottom padding, so padding must be set
 				// first.
-				this.verticalPadding[0].sizeDelta = new Vector2(this.verticalPadding[0].sizeDelta.x, (float)this.grid.padding.top);
-				this.verticalPadding[1].sizeDelta = new Vector2(this.verticalPadding[1].sizeDelta.x, (float)this.grid.padding.bottom);
-				this.verticalPadding[2].sizeDelta = new Vector2(this.verticalPadding[2].sizeDelta.x, (float)this.grid.padding.top);
-				this.verticalPadding[3].sizeDelta = new Vector2(this.verticalPadding[3].sizeDelta.x, (float)this.grid.padding.bottom);
+				this.verticalPadding[0].sizeDelta = new Vector2(this.verticalPadding[0].sizeDelta.x, this.grid.padding.top);
+				this.verticalPadding[1].sizeDelta = new Vector2(this.verticalPadding[1].sizeDelta.x, this.grid.padding.bottom);
+				this.verticalPadding[2].sizeDelta = new Vector2(this.verticalPadding[2].sizeDelta.x, this.grid.padding.top);
+				this.verticalPadding[3].sizeDelta = new Vector2(this.verticalPadding[3].sizeDelta.x, this.grid.padding.bottom);
 				this.rows[this.rows.Length - 1].gameObject.SetActive(false);
 				this.columns[this.columns.Length - 1].gameObject.SetActive(true);
 				this.columns[0].position = new Vector3(-192f, 0f, 0f);

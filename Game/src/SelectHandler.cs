@@ -22,10 +22,9 @@ public class SelectHandler : MonoBehaviour, ISelectHandler, IDeselectHandler, IE
 	private void Awake()
 	{
 		this.ggi = UnityEngine.Object.FindObjectOfType<GameplayGraphicInterface>();
-		Transform[] componentsInChildren = base.GetComponentsInChildren<Transform>(true);
 		// Relies on child order: index 3 of all transforms, inactive ones included, where index 0
 		// is this object itself; needs at least four.
-		this.highlight = componentsInChildren[3].gameObject;
+		this.highlight = base.GetComponentsInChildren<Transform>(true)[3].gameObject;
 		this.highlight.SetActive(false);
 	}
 

@@ -21,7 +21,7 @@ public class SocialManager : MonoBehaviour {
     public bool Authenticated { get; private set; }
     public bool IsAuthenticating { get; private set; }
 
-    public IAchievement achiAndroi;
+    public IAchievement achiAndroid;
 
     Action<bool> authRequestCallback;
 
@@ -233,10 +233,8 @@ public class SocialManager : MonoBehaviour {
 
 	string GetAndroidAchievement(AchievementsKeyEnum key)
 	{
-		string googleKey = string.Empty;
 		// The enum value is used as an index into googleAchievement, so both must keep the same
 		// order.
-		googleKey = DataManager.Instance.googleAchievement[(int)key];
-		return googleKey;
+		return DataManager.Instance.googleAchievement[(int)key];
 	}
 }

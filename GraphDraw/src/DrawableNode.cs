@@ -52,9 +52,9 @@ namespace GraphDraw
 				{
 					// Each attribute is written verbatim on its own line, so it must already be a
 					// full DOT statement.
-					foreach(var i in attributes)
+					foreach(var attribute in attributes)
 					{
-						result += i + "\n";
+						result += attribute + "\n";
 					}
 				}
 				// A root without children is the graph's only statement.
